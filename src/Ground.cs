@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Ground : MonoBehaviour
+{
+    private void Start()
+    {
+        GameManager.INST.Floar = gameObject;
+    }
+
+    private void Update()
+    {
+        
+    }
+}

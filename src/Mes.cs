@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Mes : MonoBehaviour
+{
+    private void Start()
+    {
+        GameManager.INST.Mes = GetComponent<Text>();
+    }
+
+    private void Update()
+    {
+        
+    }
+}
