@@ -171,7 +171,7 @@ namespace UnityEngine
     public static class Time
     {
         // The engine's fixed frame: 50 frames a second of game time at a timeScale of 1.
-        public const float step = 0.02f;
+        const float Step = 0.02f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float timeScale = 1;
@@ -179,7 +179,7 @@ namespace UnityEngine
 
         internal static void Advance()
         {
-            deltaTime = step * timeScale;
+            deltaTime = Step * timeScale;
             time += deltaTime;
             frameCount++;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,7 @@ sealed class Game : IDisposable
 
     public Game(string data = null)
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (data != null)
             File.WriteAllText(Path.Combine(folder, "Data.txt"), data);
         host = new Host(folder);

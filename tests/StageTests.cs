@@ -15,8 +15,8 @@ public class StageTests
 
         game.Run("hold RightArrow 200");
         Assert.InRange(ship.position.x, 37.5f, 38f);
-        game.Run("hold LeftArrow 10");
-        Assert.InRange(ship.position.x, 33.5f, 34f);
+        game.Run("hold LeftArrow 10", "hold RightArrow 5");
+        Assert.InRange(ship.position.x, 35.5f, 36f);
 
         game.Run("hold UpArrow 200");
         Assert.InRange(ship.position.z - GameObject.Find("Rig").transform.position.z, 57.5f, 58f);
@@ -270,9 +270,8 @@ public class StageTests
         using Game game = InStage();
         game.Run("wait 510");
         Assert.Equal(2, GM.ChargeCnt);
-        Spawn("Enemy1", -10, 30);
-        Spawn("Enemy1", 10, 30);
-        var targets = GM.EnemyMap.Take(2).ToList();
+        game.Run("hold F1 1");
+        var targets = new[] { Spawn("Enemy1", -10, 30), Spawn("Enemy1", 10, 30) };
 
         Input.SetKey(KeyCode.Space, true);
         game.Run("wait 25");
@@ -370,7 +369,7 @@ public class StageTests
         Assert.Contains("RepairIcon: 1.00", screen);
 
         screen = game.Run("wait 50");
-        Assert.Contains("Score: Score " + 2000.ToString("N0"), screen);
+        Assert.Contains("Score: Score 2,000", screen);
         Assert.Contains("Timer: 00:01", screen);
         Assert.Contains("BombCool: 29.0", screen);
         Assert.Contains("Fuel: 0.99", screen);
