@@ -110,7 +110,7 @@ public static class Scenes
         Spawn(Spawner.EnemyType.Enemy, 3, new Vector3(0, 0, 150), 0, 80);
         Spawn(Spawner.EnemyType.Enemy, 4, new Vector3(20, 0, 190), 2, 100);
         Spawn(Spawner.EnemyType.Meteor, 0, new Vector3(10, 0, 100), 2, 70).localEulerAngles = new Vector3(0, 180, 0);
-        Spawn(Spawner.EnemyType.Boss, stage, new Vector3(0, 0, 460), 0, 0);
+        Spawn(Spawner.EnemyType.Boss, stage, new Vector3(0, 0, 300), 0, 0);
     }
 
     // The results scene that ButtonStart loads after Stage2.

@@ -14,7 +14,7 @@ public static class Prefabs
 
         for (int i = 1; i <= 4; i++)
         {
-            Resources.Register("BulletLv" + i, MakeBullet("PlayerBullet", Bullet.BulletType.PlayerBullet, 60, 1.5f, 10 + 10 * i, 1));
+            Resources.Register("BulletLv" + i, MakeBullet("PlayerBullet", Bullet.BulletType.PlayerBullet, 60, 1.5f, 15 + 15 * i, 1));
         }
         GameObject laser = MakeBullet("PlayerBullet", Bullet.BulletType.PlayerBullet2, 40, 5, 100, 1);
         laser.GetComponent<Bullet>().RotSpeed = 300;

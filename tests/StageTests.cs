@@ -45,7 +45,7 @@ public class StageTests
         Assert.Contains(GM.EnemyMap, e => e.Etype == Enemy.EnemyType.Meteor);
 
         string screen = null;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 3; i++)
         {
             screen = game.Run("wait 500", "hold F4 1");
         }
@@ -96,7 +96,7 @@ public class StageTests
         using Game game = InStage();
         Enemy target = Spawn("Enemy1", 0, 20);
         game.Run("hold Z 1", "wait 14");
-        Assert.Equal(40, target.Hp);
+        Assert.Equal(30, target.Hp);
         Assert.Same(GM.HitMat, target.rd.material);
 
         string screen = game.Run("wait 20");
