@@ -171,7 +171,6 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
         public Transform parent { get; private set; }
-        public int childCount => children.Count;
 
         public Vector3 position
         {
