@@ -22,7 +22,7 @@ public class Host
         SceneManager.Register("Stage1", () => Scenes.Stage(1));
         SceneManager.Register("Stage2", () => Scenes.Stage(2));
         SceneManager.Register("Stage3", Scenes.Results);
-        Application.dataPath = dataPath;
+        Application.persistentDataPath = dataPath;
         SceneManager.LoadScene("Menu");
         Frames(2);
     }

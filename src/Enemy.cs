@@ -77,6 +77,7 @@ public class Enemy : MonoBehaviour
     {
         if (!onblink)
         {
+            onblink = true;
             if (Etype == EnemyType.Boss1 || Etype == EnemyType.Boss2)
             {
                 for (int i = 0; i < 4; i++)

@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
 
         HitMat = (Material)Resources.Load("Mat/HitMat");
 
-        Path = Application.dataPath + "/";
+        Path = Application.persistentDataPath + "/";
 
         LoadData();
     }
@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour
         
         float time = 0;
 
-        while (time <= 1)
+        while (time < 1)
         {
             time += Time.deltaTime * 2;
 
@@ -196,14 +196,16 @@ public class GameManager : MonoBehaviour
                 SetMessage("");
                 TimeStop = false;
                 Time.timeScale = 1;
-                BgmPlayer.GetComponent<AudioSource>().Play();
+                if (BgmPlayer != null)
+                    BgmPlayer.GetComponent<AudioSource>().Play();
             }
             else
             {
                 SetMessage("\"일시 정지\"");
                 TimeStop = true;
                 Time.timeScale = 0;
-                BgmPlayer.GetComponent<AudioSource>().Stop();
+                if (BgmPlayer != null)
+                    BgmPlayer.GetComponent<AudioSource>().Stop();
             }
         }
 
@@ -459,7 +461,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < temp; i++)
         {
-            if (EnemyMap[0].Etype == Enemy.EnemyType.Boss1 || EnemyMap[0].Etype == Enemy.EnemyType.Boss2)
+            if (EnemyMap.Count > index && (EnemyMap[index].Etype == Enemy.EnemyType.Boss1 || EnemyMap[index].Etype == Enemy.EnemyType.Boss2))
             {
                 index++;
             }

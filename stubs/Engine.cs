@@ -267,7 +267,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string dataPath = ".";
+        public static string persistentDataPath = ".";
         public static bool hasQuit { get; internal set; }
 
         public static void Quit()

@@ -225,6 +225,7 @@ public class StageTests
         using Game game = InStage();
         Enemy boss = Spawn("Boss1", 0, 40);
         Spawn("Enemy1", 20, 30);
+        Spawn("Enemy3", -20, 30);
         game.Run("wait 1", "hold X 1", "wait 60");
         Assert.Equal(new[] { boss }, GM.EnemyMap);
         Assert.False(GM.StageClear);
@@ -271,6 +272,8 @@ public class StageTests
         game.Run("wait 510");
         Assert.Equal(2, GM.ChargeCnt);
         game.Run("hold F1 1");
+        foreach (Spawner spawner in Object.FindObjectsOfType<Spawner>())
+            Object.Destroy(spawner.gameObject);
         var targets = new[] { Spawn("Enemy1", -10, 30), Spawn("Enemy1", 10, 30) };
 
         Input.SetKey(KeyCode.Space, true);
