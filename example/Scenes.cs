@@ -63,15 +63,15 @@ public static class Scenes
         string[] skills = { "Bomb", "Repair" };
         for (int i = 0; i < 2; i++)
         {
-            ui.SkilIIcon[i] = Fill(canvas, skills[i] + "Icon");
-            ui.SkilICnt[i] = Label(canvas, skills[i] + "Cnt");
-            ui.SkilICool[i] = Label(canvas, skills[i] + "Cool");
+            ui.SkillIcon[i] = Fill(canvas, skills[i] + "Icon");
+            ui.SkillCnt[i] = Label(canvas, skills[i] + "Cnt");
+            ui.SkillCool[i] = Label(canvas, skills[i] + "Cool");
         }
         ui.BossHp = Page(canvas, "BossHp");
         ui.i_BossHp = Fill(ui.BossHp.transform, "i_BossHp");
         ui.StageClearPage = Page(canvas, "StageClearPage");
-        ui.StageClaerPageContents = Label(ui.StageClearPage.transform, "StageClearContents");
-        ui.StageClaerButton = Page(ui.StageClearPage.transform, "ButtonStart");
+        ui.StageClearPageContents = Label(ui.StageClearPage.transform, "StageClearContents");
+        ui.StageClearButton = Page(ui.StageClearPage.transform, "ButtonStart");
         ui.GameOverPage = Page(canvas, "GameOverPage");
         ui.GameOverPageContents = Label(ui.GameOverPage.transform, "GameOverContents");
         ui.GameOverButton = Page(ui.GameOverPage.transform, "ButtonMenu");
@@ -117,10 +117,10 @@ public static class Scenes
     public static void Results()
     {
         UiManager ui = Canvas();
-        ui.LatContents = Label(ui.transform, "LatContents");
-        ui.LatContents.gameObject.SetActive(false);
-        ui.nameniti = Page(ui.transform, "NameInput").AddComponent<InputField>();
-        ui.StageClaerButton = Page(ui.transform, "ButtonMenu");
+        ui.LastContents = Label(ui.transform, "LastContents");
+        ui.LastContents.gameObject.SetActive(false);
+        ui.nameInput = Page(ui.transform, "NameInput").AddComponent<InputField>();
+        ui.StageClearButton = Page(ui.transform, "ButtonMenu");
     }
 
     static UiManager Canvas()

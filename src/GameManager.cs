@@ -56,7 +56,7 @@ public class GameManager : MonoBehaviour
     public string Path;
     public string FileName = "Data.txt";
 
-    public bool rnaking;
+    public bool ranking;
     public bool GameOver;
     public bool TimeStop;
     public bool StageClear;

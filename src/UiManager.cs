@@ -4,7 +4,7 @@
  * is optional and null-checked. When the state reports a boss, a game over or a stage clear,
  * Update writes a summary into the shared str1 field and starts ClearAndOver. After a second,
  * ClearAndOver opens the page, plays a sound and hands str1 to TextEffect for typed output. The
- * button methods switch menu pages, and ButtonMenu and Update pass the rnaking flag between them
+ * button methods switch menu pages, and ButtonMenu and Update pass the ranking flag between them
  * so the ranking page opens after a name is entered.
  */
 using System.Collections;
@@ -18,9 +18,9 @@ public class UiManager : MonoBehaviour
     /// <summary>
     /// The two skill slots; index i matches SkillCool[i] and SkillCnt[i] in GameManager.
     /// </summary>
-    public Image[] SkilIIcon = new Image[2];
-    public Text[] SkilICnt = new Text[2];
-    public Text[] SkilICool = new Text[2];
+    public Image[] SkillIcon = new Image[2];
+    public Text[] SkillCnt = new Text[2];
+    public Text[] SkillCool = new Text[2];
 
     public Text Stage;
     public Text Score;
@@ -31,8 +31,8 @@ public class UiManager : MonoBehaviour
     public Image Fuel;
 
     public GameObject StageClearPage;
-    public Text StageClaerPageContents;
-    public GameObject StageClaerButton;
+    public Text StageClearPageContents;
+    public GameObject StageClearButton;
 
     public GameObject GameOverPage;
     public Text GameOverPageContents;
@@ -41,8 +41,8 @@ public class UiManager : MonoBehaviour
     public GameObject BossHp;
     public Image i_BossHp;
 
-    public Text LatContents;
-    public InputField nameniti;
+    public Text LastContents;
+    public InputField nameInput;
 
     public GameObject PlayPage;
 
@@ -76,13 +76,13 @@ public class UiManager : MonoBehaviour
             Laser.text = GameManager.INST.ChargeCnt.ToString();
         }
         
-        // ButtonMenu sets rnaking before the menu scene loads, and it is cleared only where a
+        // ButtonMenu sets ranking before the menu scene loads, and it is cleared only where a
         // RankPage exists, so the ranking page opens once.
-        if (GameManager.INST.rnaking)
+        if (GameManager.INST.ranking)
         {
             if (RankPage != null)
             {
-                GameManager.INST.rnaking = false;
+                GameManager.INST.ranking = false;
                 RankPage.gameObject.SetActive(true);
             }
         }
@@ -110,13 +110,13 @@ public class UiManager : MonoBehaviour
             }
         }
 
-        if (LatContents != null)
+        if (LastContents != null)
         {
             // Switching the text object on is what stops this block from starting another typing
             // coroutine on the next frame.
-            if(!LatContents.gameObject.activeSelf)
+            if(!LastContents.gameObject.activeSelf)
             { 
-                LatContents.gameObject.SetActive(true);
+                LastContents.gameObject.SetActive(true);
                 str1 = string.Format("점수 : {0}\n걸린 시간 : Stage1 : {1}:{2}, Stage2 : {3}:{4}\n획득한 아이템 수 : {5}\n처치한 적 수 : {6} ",
                 GameManager.INST.Score,
                 ((int)GameManager.INST.time[1] / 60).ToString("0"),
@@ -125,7 +125,7 @@ public class UiManager : MonoBehaviour
                 ((int)GameManager.INST.time[2] % 60).ToString("00"),
                 GameManager.INST.GettingItem[0] + GameManager.INST.GettingItem[1],
                 GameManager.INST.EnemyDeathCnt);
-                StartCoroutine(TextEffect(LatContents, StageClaerButton, str1)); 
+                StartCoroutine(TextEffect(LastContents, StageClearButton, str1)); 
             }
         }
 
@@ -188,7 +188,7 @@ public class UiManager : MonoBehaviour
                 GameManager.INST.Score,
                 GameManager.INST.Durability,
                  (int)GameManager.INST.Fuel);
-                StartCoroutine(ClearAndOver(StageClearPage, StageClaerButton, StageClaerPageContents,"VictorySound"));
+                StartCoroutine(ClearAndOver(StageClearPage, StageClearButton, StageClearPageContents,"VictorySound"));
             }
             else
             {
@@ -212,29 +212,29 @@ public class UiManager : MonoBehaviour
 
         for (int i = 0; i < 2; i++)
         {
-            if (SkilIIcon[i] != null)
+            if (SkillIcon[i] != null)
             {
                 // SkillCool holds the time the skill becomes ready, so with 12 seconds left the
                 // icon fills 1 - 12/30 = 0.6; past that time the value exceeds 1 and fillAmount
                 // clamps it.
-                SkilIIcon[i].fillAmount = 1 - (GameManager.INST.SkillCool[i] - Time.time) / 30.0f;
+                SkillIcon[i].fillAmount = 1 - (GameManager.INST.SkillCool[i] - Time.time) / 30.0f;
             }
 
-            if (SkilICnt[i] != null)
+            if (SkillCnt[i] != null)
             {
-                SkilICnt[i].text = GameManager.INST.SkillCnt[i].ToString();
+                SkillCnt[i].text = GameManager.INST.SkillCnt[i].ToString();
             }
 
-            if (SkilICool[i] != null)
+            if (SkillCool[i] != null)
             {
                 if (GameManager.INST.SkillCool[i] > Time.time)
                 {
                     // Remaining seconds with one decimal, e.g. 12.34 shows as 12.3.
-                    SkilICool[i].text = (GameManager.INST.SkillCool[i] - Time.time).ToString("00.0");
+                    SkillCool[i].text = (GameManager.INST.SkillCool[i] - Time.time).ToString("00.0");
                 }
                 else
                 {
-                    SkilICool[i].text = "";
+                    SkillCool[i].text = "";
                 }
             }
         }
@@ -291,9 +291,9 @@ public class UiManager : MonoBehaviour
             text.text = str1.Substring(0, i);
             yield return new WaitForSeconds(0.1f);
         }
-        if(nameniti != null)
+        if(nameInput != null)
         { 
-            if (!nameniti.gameObject.activeSelf)
+            if (!nameInput.gameObject.activeSelf)
             {
                 // The name field opens if the score beats any of the three stored scores; a second
                 // match only repeats the same SetActive.
@@ -301,7 +301,7 @@ public class UiManager : MonoBehaviour
                 {
                     if (GameManager.INST.Score > GameManager.INST.data.Score[i])
                     {
-                        nameniti.gameObject.SetActive(true);
+                        nameInput.gameObject.SetActive(true);
                     }
                 }
             }
@@ -310,13 +310,13 @@ public class UiManager : MonoBehaviour
     }
     public void ButtonMenu()
     {
-        if (nameniti != null)
+        if (nameInput != null)
         {
-            if(nameniti.text != null)
+            if(nameInput.text != null)
             {
-                // rnaking tells Update in the menu scene to open the ranking page once it loads.
-                GameManager.INST.AddData(nameniti.text);
-                GameManager.INST.rnaking = true;
+                // ranking tells Update in the menu scene to open the ranking page once it loads.
+                GameManager.INST.AddData(nameInput.text);
+                GameManager.INST.ranking = true;
             }
         }
         GameManager.INST.ResetGame();

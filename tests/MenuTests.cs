@@ -77,7 +77,7 @@ public class MenuTests
         GM.StageClear = true;
         game.Run("wait 500", "click ButtonStart", "wait 1");
         Assert.Equal(3, GM.Stage);
-        Assert.True(Shown("LatContents"));
+        Assert.True(Shown("LastContents"));
         Assert.False(Shown("Player"));
     }
 
@@ -95,7 +95,7 @@ public class MenuTests
     public void ResultsTypeTheRunAndMenuRecordsTheNameInTheRanking()
     {
         using Game game = new Game();
-        Assert.Contains("LatContents: 점수 : 5000 / 걸린 시간 : Stage1 : 1:15, Stage2 : 0:50 / 획득한 아이템 수 : 0 / 처치한 적 수 : 0", game.ToResults(5000));
+        Assert.Contains("LastContents: 점수 : 5000 / 걸린 시간 : Stage1 : 1:15, Stage2 : 0:50 / 획득한 아이템 수 : 0 / 처치한 적 수 : 0", game.ToResults(5000));
         Assert.True(Shown("NameInput"));
 
         game.Run("type ACE");
