@@ -278,11 +278,11 @@ public class GameManager : MonoBehaviour
 
     public void CreatMessage(string str1)
     {
-        var bullet = Instantiate((GameObject)Resources.Load("Message"), Vector3.zero, Quaternion.identity);
+        var message = Instantiate((GameObject)Resources.Load("Message"), Vector3.zero, Quaternion.identity);
 
-        MessageMap.Add(bullet);
+        MessageMap.Add(message);
 
-        bullet.transform.GetChild(1).GetComponent<Text>().text = str1;
+        message.transform.GetChild(1).GetComponent<Text>().text = str1;
     }
 
     public void AddData(string name) // 랭킹 정보 추가
