@@ -136,22 +136,22 @@ public class Enemy : MonoBehaviour
             {
                 case 0:
                 case 4:
-                    Instantiate(Resources.Load("ATKUP"), tr.position, Quaternion.Euler(0, 0, 0));
+                    Instantiate(Resources.Load("ATKUP"), tr.position, Quaternion.identity);
                     break;
                 case 1:
-                    Instantiate(Resources.Load("Invincibility"), tr.position, Quaternion.Euler(0, 0, 0));
+                    Instantiate(Resources.Load("Invincibility"), tr.position, Quaternion.identity);
                     break;
                 case 2:
-                    Instantiate(Resources.Load("Durability"), tr.position, Quaternion.Euler(0, 0, 0));
+                    Instantiate(Resources.Load("Durability"), tr.position, Quaternion.identity);
                     break;
                 case 3:
-                    Instantiate(Resources.Load("Score"), tr.position, Quaternion.Euler(0, 0, 0));
+                    Instantiate(Resources.Load("Score"), tr.position, Quaternion.identity);
                     break;
                 case 5:
                 case 6:
                 case 7:
                 case 8:
-                    Instantiate(Resources.Load("Fuel"), tr.position, Quaternion.Euler(0, 0, 0));
+                    Instantiate(Resources.Load("Fuel"), tr.position, Quaternion.identity);
                     break;
             }
         }
