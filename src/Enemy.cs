@@ -220,8 +220,7 @@ public class Enemy : MonoBehaviour
 
                 case EnemyType.Boss1:
                     AttackCool = Time.time + 6;
-                    int c = Random.Range(0, 4);
-                    switch (c)
+                    switch (Random.Range(0, 4))
                     {
                         case 0:
                             for (int i = 0; i < 10; i++)
@@ -265,8 +264,7 @@ public class Enemy : MonoBehaviour
                     break;
                 case EnemyType.Boss2:
                     AttackCool = Time.time + 6;
-                    int a = Random.Range(0, 4);
-                    switch (a)
+                    switch (Random.Range(0, 4))
                     {
                         case 0:
                             for (int i = 0; i < 3; i++)

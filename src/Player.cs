@@ -217,10 +217,9 @@ public class Player : MonoBehaviour
         if (other.tag == "Item")
         {
             Instantiate(Resources.Load("GetItemSound"), tr.position, Quaternion.identity);
-            Item temp = other.GetComponent<Item>();
             GameManager.INST.GettingItem[GameManager.INST.Stage - 1]++;
 
-            switch(temp.type)
+            switch(other.GetComponent<Item>().type)
             {
                 case Item.ItemType.ATKUP:
                     if (GameManager.INST.AttackLevel < 3)

@@ -141,7 +141,7 @@ public class UiManager : MonoBehaviour
                 {
                     // Full health is taken as 5000 times the stage number, so 7500 hp on stage 2
                     // fills 0.75.
-                    i_BossHp.fillAmount = (float)GameManager.INST.Bosshp / (float)(5000 * GameManager.INST.Stage);
+                    i_BossHp.fillAmount = (float)GameManager.INST.Bosshp / (5000 * GameManager.INST.Stage);
                 }
             }
         }
